@@ -191,16 +191,14 @@ namespace DevExpress.DashboardWeb.Mvc {
             return Content(result, "application/json");
         }
         Dictionary<string, string> GetQueryParams() {
-            return Request.QueryString.AllKeys.ToDictionary(key => key, value => Request.QueryString[value]);
+            return Request.QueryString.AllKeys.ToDictionary(key => key, key => Request.QueryString[key]);
         }
         string GetRequestBody() {
-            string requestBody = "";
             var reqStream = Request.InputStream;
             reqStream.Position = 0;
             using(StreamReader sr = new StreamReader(reqStream)) {
-                requestBody = sr.ReadToEnd();
+                return sr.ReadToEnd();
             }
-            return requestBody;
         }
     }
 }
